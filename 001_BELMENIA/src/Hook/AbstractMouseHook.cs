@@ -1,0 +1,8 @@
+namespace BELMENIA.Hook
+{
+    /// <summary>
+    /// マウスフックのイベントハンドラ
+    /// </summary>
+    /// <param name="e">イベントデータ</param>
+    public delegate void LowLevelMouseHookedEventHandler(LowLevelMouseHookedEventArgs e);
+}
