@@ -745,13 +745,13 @@ namespace BELMENIA.BaseKeyboardApplication
                 arg_width = 150;
             }
 
-            // Height is computed from ActualWidth, which may still hold the previous width until
-            // the next layout pass.
+            // Height is computed from the new Width: ActualWidth still holds the previous width
+            // until the next layout pass.
             this.Width = arg_width;
             // Height keeps the board's aspect ratio inside the margins and then adds the margins,
             // both border thicknesses and 2 more; for example width 400 with margin 8, border 2
             // and a 2:1 board gives (400-16)/2+16+4+2 = 214.
-            this.Height = ((this.ActualWidth - (baseBoard1.Margin.Left + baseBoard1.Margin.Right)) * (baseBoard1.BaseHeight / baseBoard1.BaseWidth))
+            this.Height = ((this.Width - (baseBoard1.Margin.Left + baseBoard1.Margin.Right)) * (baseBoard1.BaseHeight / baseBoard1.BaseWidth))
                 + (baseBoard1.Margin.Top + baseBoard1.Margin.Bottom)
                 + (onBorder.BorderThickness.Left + onBorder.BorderThickness.Right) + 2;
         }
