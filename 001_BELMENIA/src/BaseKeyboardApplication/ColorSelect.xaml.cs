@@ -93,15 +93,13 @@ namespace BELMENIA.BaseKeyboardApplication
         private void SetColorVisual()
         {
             this.colorExampleBorder.Background = new SolidColorBrush(this.SelectedColor);
-            // The flag stays off while red and green are set so their ValueChanged events do not
-            // build a colour from a half-updated set of sliders.
+            // The flag stays off while the sliders are set so their ValueChanged events do not
+            // rebuild the colour from the sliders, which would drop its alpha (Transparent).
             flag_colorchange = false;
             redSlider.Value = SelectedColor.R;
             greenSlider.Value = SelectedColor.G;
-            // Turned back on before blue so that a change in the blue slider alone rebuilds the
-            // same colour, which makes the update finish once.
-            flag_colorchange = true;
             blueSlider.Value = SelectedColor.B;
+            flag_colorchange = true;
             if (colorDic.ContainsKey(SelectedColor)) colorDic[SelectedColor].IsSelected = true;
             else colorComboBox.SelectedIndex = -1;
         }
