@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using BELMENIA.Hook;
 using Xunit;
 
@@ -35,6 +37,19 @@ namespace BELMENIA.Tests
             Assert.True(injected.IsInjected);
 
             Assert.False(Hooked(MouseMessage.Move, 0, 2).IsInjected);
+        }
+
+        [Fact]
+        public void ExtraInfoIsReadWhereWindowsWritesIt()
+        {
+            // MSLLHOOKSTRUCT: pt, mouseData, flags and time take 20 bytes, then dwExtraInfo at its
+            // natural alignment, 24 in a 64-bit process.
+            IntPtr native = Marshal.AllocHGlobal(32);
+            for (int i = 0; i < 32; i += 4) Marshal.WriteInt32(native, i, 0);
+            Marshal.WriteIntPtr(native, IntPtr.Size == 8 ? 24 : 20, new IntPtr(0x1234));
+            MsLlHookStruct hookStruct = Marshal.PtrToStructure<MsLlHookStruct>(native);
+            Marshal.FreeHGlobal(native);
+            Assert.Equal(new IntPtr(0x1234), new LowLevelMouseHookedEventArgs(MouseMessage.Move, ref hookStruct).ExtraInfo);
         }
     }
 }

@@ -64,37 +64,32 @@ namespace BELMENIA.Hook
     /// <summary>
     /// 鼠标 HOOK 回调数据结构。
     /// </summary>
-    [StructLayout(LayoutKind.Explicit)]
+    [StructLayout(LayoutKind.Sequential)]
     struct MsLlHookStruct
     {
         /// <summary>
         /// 有关点击处的坐标。
         /// </summary>
-        [FieldOffset(0)]
         public Point pt;
 
         /// <summary>
         /// 有关滚轮滚动的信息。
         /// </summary>
-        [FieldOffset(8)]
         public Int32 mouseData;
 
         /// <summary>
         /// 事件标志。
         /// </summary>
-        [FieldOffset(12)]
         public Int32 flags;
 
         /// <summary>
         /// 这一消息的时间戳。
         /// </summary>
-        [FieldOffset(16)]
         public Int32 time;
 
         /// <summary>
         /// 与消息有关的附加信息。
         /// </summary>
-        [FieldOffset(20)]
         public IntPtr dwExtraInfo;
     }
 
