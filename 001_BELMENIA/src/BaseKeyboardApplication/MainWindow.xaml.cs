@@ -165,12 +165,12 @@ namespace BELMENIA.BaseKeyboardApplication
         {
             public int cbSize;
             public int flags;
-            public int hwndActive;
-            public int hwndFocus;
-            public int hwndCapture;
-            public int hwndMenuOwner;
-            public int hwndMoveSize;
-            public int hwndCaret;
+            public IntPtr hwndActive;
+            public IntPtr hwndFocus;
+            public IntPtr hwndCapture;
+            public IntPtr hwndMenuOwner;
+            public IntPtr hwndMoveSize;
+            public IntPtr hwndCaret;
             public System.Drawing.Rectangle rcCaret;
         }
 
