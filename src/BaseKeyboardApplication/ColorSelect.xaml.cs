@@ -55,7 +55,7 @@ namespace BELMENIA.BaseKeyboardApplication
             {
                 // Takes every public static Color property of Colors, so the list follows the
                 // named colours of WPF.
-                c = (Color)(info.GetValue(null, null) as Nullable<Color>);
+                c = (Color)info.GetValue(null, null);
                 item = new ComboBoxItem();
                 
                 stackPanel = new StackPanel();
@@ -111,7 +111,7 @@ namespace BELMENIA.BaseKeyboardApplication
             if (colorComboBox.SelectedIndex != -1)
             {
                 ComboBoxItem item = colorComboBox.SelectedItem as ComboBoxItem;
-                this.SelectedColor = (Color)(item.Tag as Nullable<Color>);
+                this.SelectedColor = (Color)item.Tag;
             }
         }
 

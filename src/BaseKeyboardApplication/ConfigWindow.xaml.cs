@@ -133,7 +133,7 @@ namespace BELMENIA.BaseKeyboardApplication
             monitorCheckBox.IsChecked = config.IsMonitorMouse;
            
             holdCheckBox.IsChecked = config.IsAutoMoveWindow;
-            autoMoveTimeSlider.Value = (double)config.MoveWindowJudgeTime;
+            autoMoveTimeSlider.Value = config.MoveWindowJudgeTime;
             // SetCheckBoxState runs only for unchecked boxes, because the panels start enabled at
             // full opacity and need no change when checked.
             if (holdCheckBox.IsChecked.Value == false)
@@ -142,7 +142,7 @@ namespace BELMENIA.BaseKeyboardApplication
             }
 
             windowOpacityCheckBox.IsChecked = config.IsAutoDecreaseWindowOpacity;
-            windowOpacityTimeSlider.Value = (double)config.DecreaseWindowOpacityJudgeTime;
+            windowOpacityTimeSlider.Value = config.DecreaseWindowOpacityJudgeTime;
             windowOpacitySlider.Value = config.AutoDecreaseWindowOpacity;
             if (windowOpacityCheckBox.IsChecked.Value == false)
             {
@@ -150,7 +150,7 @@ namespace BELMENIA.BaseKeyboardApplication
             }
 
             baseBoardOpacityCheckBox.IsChecked = config.IsAutoDecreaseBaseBoardOpacity;
-            baseBoardOpacityTimerSlider.Value = (double)config.DecreaseBaseBoardOpacityJudgeTime;
+            baseBoardOpacityTimerSlider.Value = config.DecreaseBaseBoardOpacityJudgeTime;
             baseBoardOpacitySlider.Value = config.AutoDecreaseBaseBoardOpacity;
             if (baseBoardOpacityCheckBox.IsChecked.Value == false)
             {
@@ -158,7 +158,7 @@ namespace BELMENIA.BaseKeyboardApplication
             }
 
             swingCheckBox.IsChecked = config.IsAutoMoveWindowBySwing;
-            swingCountSlider.Value = (double)config.SwingJudgeCount;
+            swingCountSlider.Value = config.SwingJudgeCount;
             if (swingCheckBox.IsChecked.Value == false)
             {
                 SetCheckBoxState(swingCheckBox);

@@ -1153,7 +1153,7 @@ namespace BELMENIA.BaseKeyboardApplication
             // Asks the IME window of the focused control in the foreground thread whether the IME
             // is open; only a result of exactly 1 counts as on, so a zero focus handle or a failed
             // call reads as off.
-            bool isIMEOn = SendMessage(ImmGetDefaultIMEWnd((IntPtr)stInfo.hwndFocus), WM_IME_CONTROL, IMC_GETOPENSTATUS, 0) == (IntPtr)1 ? true : false;
+            bool isIMEOn = SendMessage(ImmGetDefaultIMEWnd(stInfo.hwndFocus), WM_IME_CONTROL, IMC_GETOPENSTATUS, 0) == (IntPtr)1;
             if (isIMEOn == true)
             {
                 // flag_ime_on is null after SetBackground, which forces the next tick to replay
