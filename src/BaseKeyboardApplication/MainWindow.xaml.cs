@@ -585,11 +585,10 @@ namespace BELMENIA.BaseKeyboardApplication
             this.onBorder.Background.Opacity = config.BackgroundOpacity;
             this.baseBoard1.SetBaseButtonsOpacity(config.KeyOpacity);
 
-            // Config times are milliseconds and a TimeSpan tick is 100 ns, so 1000 ms times 10000
-            // gives 10,000,000 ticks, which is one second.
-            this.holdTimer.Interval = new TimeSpan((long)(config.MoveWindowJudgeTime * 10000));
-            this.decreaseWindowOpacityTimer.Interval = new TimeSpan((long)(config.DecreaseWindowOpacityJudgeTime * 10000));
-            this.decreaseBaseBoardOpacityTimer.Interval = new TimeSpan((long)(config.DecreaseBaseBoardOpacityJudgeTime * 10000));
+            // Config times are milliseconds and a TimeSpan counts ticks of 100 ns.
+            this.holdTimer.Interval = new TimeSpan(config.MoveWindowJudgeTime * TimeSpan.TicksPerMillisecond);
+            this.decreaseWindowOpacityTimer.Interval = new TimeSpan(config.DecreaseWindowOpacityJudgeTime * TimeSpan.TicksPerMillisecond);
+            this.decreaseBaseBoardOpacityTimer.Interval = new TimeSpan(config.DecreaseBaseBoardOpacityJudgeTime * TimeSpan.TicksPerMillisecond);
 
             this.ChangeToKana(config.IsUseKanaKey);
         }
