@@ -669,10 +669,10 @@ namespace BELMENIA.BaseKeyboardApplication
                 this.ResetWindowOpacity();
                 this.ResetBaseBoardOpacity();
 
-                ConfigWindow bw = new ConfigWindow(this);
+                ConfigWindow configWindow = new ConfigWindow(this);
 
                 // 透明度変更時のみプレビューを行うハンドラの追加
-                bw.TemporaryBackgroundOpacityChanged += delegate(object o, System.Windows.RoutedPropertyChangedEventArgs<double> e)
+                configWindow.TemporaryBackgroundOpacityChanged += delegate(object o, System.Windows.RoutedPropertyChangedEventArgs<double> e)
                 {
                     // IMEがONの時にウィンドウが表示されている場合は背景色変更無効
                     if (config.IsChangeBackground == false || flag_ime_on == true)
@@ -686,13 +686,13 @@ namespace BELMENIA.BaseKeyboardApplication
                         this.offBorder.Background.Opacity = e.NewValue;
                     }
                 };
-                bw.TemporaryKeyOpacityChanged += delegate(object o, System.Windows.RoutedPropertyChangedEventArgs<double> e)
+                configWindow.TemporaryKeyOpacityChanged += delegate(object o, System.Windows.RoutedPropertyChangedEventArgs<double> e)
                 {
                     this.baseBoard1.SetBaseButtonsTemporaryOpacity(e.NewValue);
                 };
 
                 // 設定変更時のアクションを実行
-                if (bw.ShowDialog() == true)
+                if (configWindow.ShowDialog() == true)
                 {
                     this.SaveConfigData();
                     this.ReflectConfigData();
@@ -844,8 +844,7 @@ namespace BELMENIA.BaseKeyboardApplication
         /// <param name="arg_toPoint">指定位置</param>
         private void CallWindow(System.Windows.Point arg_toPoint)
         {
-            System.Windows.Point toPoint = new System.Windows.Point(arg_toPoint.X, arg_toPoint.Y);
-            toPoint = hardwareToWpfMatrix.Transform(toPoint);
+            System.Windows.Point toPoint = hardwareToWpfMatrix.Transform(arg_toPoint);
 
             // The work area is looked up with device pixels, because Screen uses physical
             // coordinates, and only then converted to WPF units.
