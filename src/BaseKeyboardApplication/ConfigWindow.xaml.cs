@@ -68,10 +68,10 @@ namespace BELMENIA.BaseKeyboardApplication
             monitorDescriptionTextBlock.Text = "※チェックを外すとマウスホイールによる\r\n矢印キー↑↓の操作も無効になります";
             holdDescriptionLabel.Content = "※マウスを移動させずに判定時間より長く\r\n　　左ボタンを押し続けるとホールド";
             Label autoMoveTimeLabel = new Label() { Padding = new Thickness(0), Content = "判定時間" };
-            groupbox11.Header = autoMoveTimeLabel;
+            autoMoveTimeGroupBox.Header = autoMoveTimeLabel;
             swingDescriptionLabel.Content = "※左ボタンを押しながらマウスを左右に判定回数分\r\n　 振って離すとスイング（左→右で1カウント）";
             Label swingCountLabel = new Label() { Padding = new Thickness(0), Content = "判定回数（指定回数より多く行うと無効）" };
-            groupBox2.Header = swingCountLabel;
+            swingCountGroupBox.Header = swingCountLabel;
 
             SetDataToConfigWindowFields();
         }
@@ -293,7 +293,7 @@ namespace BELMENIA.BaseKeyboardApplication
         /// <summary>
         /// ファイル指定ボタンが押されたとき
         /// </summary>
-        private void button1_Click(object sender, RoutedEventArgs e)
+        private void imagePathButton_Click(object sender, RoutedEventArgs e)
         {
             // One handler serves both browse buttons, and the sender picks which path box gets the
             // file name.
@@ -305,11 +305,11 @@ namespace BELMENIA.BaseKeyboardApplication
             // paths are then left unchanged.
             if ((bool)dialog.ShowDialog())
             {
-                if (sender == button1)//オン設定
+                if (sender == imagePathButton)//オン設定
                 {
                     imagePathTextBox.Text = dialog.FileName;
                 }
-                else if (sender == button2)//オフ設定
+                else if (sender == off_imagePathButton)//オフ設定
                 {
                     off_imagePathTextBox.Text = dialog.FileName;
                 }
