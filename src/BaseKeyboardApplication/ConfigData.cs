@@ -60,7 +60,7 @@ namespace BELMENIA.BaseKeyboardApplication
         /// Returns null until GetObject(string) has been called once, so callers must set the path
         /// first.
         /// </summary>
-        public static ConfigData GetObject() { if (instance != null)return instance; return null; }
+        public static ConfigData GetObject() { return instance; }
         public static ConfigData GetObject(string arg_path)
         {
             // Later calls reuse the same instance but overwrite its path, so the last path given
